@@ -14,6 +14,10 @@
       <example:TextPart ID="welcome" runat="server" Title="Welcome" Text="Welcome to the example site." />
     </ZoneTemplate>
   </epichrome:ZoneLowUiImpact>
+  <epichrome:ZoneLowUiImpact ID="footZone" runat="server" CatalogZoneId="catalog">
+    <ZoneFooterTemplate><div class="zonefooter">End of the foot zone</div></ZoneFooterTemplate>
+    <ZoneTemplate><example:TextPart ID="note" runat="server" Title="Note" Text="A note." /></ZoneTemplate>
+  </epichrome:ZoneLowUiImpact>
   <welvira:ZoneLowUiImpact ID="sideZone" runat="server" WebPartZoneId="sideZone" CatalogZoneId="catalog" MenuPosition="Right" />
   <asp:CatalogZone ID="catalog" runat="server">
     <ZoneTemplate>

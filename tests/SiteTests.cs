@@ -22,7 +22,8 @@ namespace WelviRa.WebParts.Tests
                 Assert.DoesNotContain("<table", page);
                 Assert.Contains("<div class=\"zoneheader\">Main zone</div><div class=\"webpart first vertical\"><div class=\"webpartheader\"></div>", page);
                 Assert.Contains("<div class=\"webpart last vertical\">", page);
-                Assert.Contains("<div class=\"zonefooter\">", page);
+                Assert.Contains("<div class=\"zonefooter\">End of the main zone</div>", page);
+                Assert.Contains("<div class=\"zonefooter\">End of the foot zone</div>", page);
                 Assert.Contains("minimize:welcome", page);
                 Assert.DoesNotContain("delete:welcome", page);
 
@@ -78,6 +79,9 @@ namespace WelviRa.WebParts.Tests
             using (Site site = new Site())
             {
                 Browser editor = site.Editor();
+                Browser visitor = new Browser(site);
+                visitor.Post(visitor.Get("Default.aspx?id=3"), "__Page", "%pageid%");
+                Assert.Matches("Web Parts Source:</span> <span[^>]*>Inherited from parent page<", editor.EditView(3));
                 editor.Add(editor.EditView(3), "mainZone", "heading");
                 editor.Post(editor.Get("Default.aspx?id=3"), "__Page", "%pageid%");
                 string page = editor.EditView(3);

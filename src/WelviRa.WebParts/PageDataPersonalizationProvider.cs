@@ -59,7 +59,7 @@ namespace WelviRa.WebParts
 				base.SavePersonalizationBlob(webPartManager, formattedPath, userName, dataBlob);
 				if (WebPartFrameworkSettings.Instance.CacheWebPartsBlobs)
 				{
-					if (dataBlob != null)
+					if (dataBlob != null && userName == null)
 					{
 						if (HttpRuntime.Cache[cacheKey] != null)
 						{
@@ -92,7 +92,7 @@ namespace WelviRa.WebParts
 			if (WebPartFrameworkSettings.Instance.CacheWebPartsBlobs)
 			{
 				string key = string.Format(WEBPART_CACHE_KEY_SHARED, formattedPath);
-				if (HttpRuntime.Cache[key] != null)
+				if (HttpRuntime.Cache[key] != null && userName == null)
 				{
 					sharedDataBlob = HttpRuntime.Cache[key] as byte[];
 				}
@@ -135,7 +135,7 @@ namespace WelviRa.WebParts
 			if (wpm != null)
 			{
 				AddRightClickMenus(sender as Page);
-				if (p.Request["__EVENTARGUMENT"] != null)
+				if (p.Request["__EVENTARGUMENT"] != null && p.User.Identity.IsAuthenticated)
 				{
 					HandlePostBackEvent(sender, p.Request["__EVENTARGUMENT"]);
 				}

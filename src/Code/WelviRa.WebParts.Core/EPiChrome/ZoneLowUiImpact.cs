@@ -366,7 +366,7 @@ namespace WelviRa.WebParts.EPiChrome
                     userControl.RenderControl(writer);
                 }
             }
-            if (isHeaderTemplateRendered && ZoneFooterTemplate != null)
+            if (rendererWebParts.Count > 0 && ZoneFooterTemplate != null)
             {
                 UserControl userControl = new UserControl();
                 ZoneFooterTemplate.InstantiateIn(userControl);

@@ -55,7 +55,7 @@ namespace WelviRa.WebParts
 			{
 				string formattedPath = ReformatPath(webPartManager, path);
 				string cacheKey = string.Format(WEBPART_CACHE_KEY_SHARED, formattedPath);
-				_log.Info(string.Format("WebParts '{0}' saved by user {1}, on page {2}", formattedPath, userName, (webPartManager.Page as PageBase).CurrentPage.PageLink.ID));
+				_log.Info(string.Format("WebParts '{0}' saved by user {1}, on page {2}", formattedPath, userName, pb.CurrentPage.PageLink.ID));
 				base.SavePersonalizationBlob(webPartManager, formattedPath, userName, dataBlob);
 				if (WebPartFrameworkSettings.Instance.CacheWebPartsBlobs)
 				{
@@ -134,7 +134,7 @@ namespace WelviRa.WebParts
 			WebPartManager wpm = WebPartManager.GetCurrentWebPartManager(p);
 			if (wpm != null)
 			{
-				AddRightClickMenus(sender as Page);
+				AddRightClickMenus(p);
 				if (p.Request["__EVENTARGUMENT"] != null && p.User.Identity.IsAuthenticated)
 				{
 					HandlePostBackEvent(sender, p.Request["__EVENTARGUMENT"]);
@@ -142,7 +142,7 @@ namespace WelviRa.WebParts
 
 
 			}
-			(sender as Page).LoadComplete -= new EventHandler(Page_LoadComplete);
+			p.LoadComplete -= new EventHandler(Page_LoadComplete);
 		}
 
 		private void webPartManager_DisplayModeChanged(object sender, WebPartDisplayModeEventArgs e)
@@ -422,7 +422,7 @@ namespace WelviRa.WebParts
 		{
 			// store off variable
 			PageData pageClone = currentPage.CreateWritableClone();
-			pageClone[PROPERTY_WEBPARTS_PATH] = comboChoice as string;
+			pageClone[PROPERTY_WEBPARTS_PATH] = comboChoice;
 			var action = (pageClone.Status == VersionStatus.Published || pageClone.Status == VersionStatus.PreviouslyPublished) ? SaveAction.Publish | SaveAction.ForceNewVersion : SaveAction.Save | SaveAction.ForceNewVersion;
 			DataFactory.Instance.Save(pageClone, action);
 			// since we are working in edit mode, we need to redirect after the save
